@@ -51,9 +51,9 @@ namespace UI.GBATxt.Web
 
                     foreach (string str in strMode)
                     {
-                        if (str.Split(charArray3)[0].ToString().ToLower() == "FileNameInitLen".ToLower())
+                        if (str.Split(charArray3)[0].ToLower() == "FileNameInitLen".ToLower())
                         {
-                            int.TryParse(str.Split(charArray3)[1].ToString(), out intDefFileNameInital);
+                            int.TryParse(str.Split(charArray3)[1], out intDefFileNameInital);
                         }
                     }
                 }
@@ -73,7 +73,7 @@ namespace UI.GBATxt.Web
             if ((this.txtLotNumber.Text.Trim() != "") || (this.txtDate.Text.Trim() != "") || (this.txtNumber.Text.Trim() !=""))
             {
                 //將GBA檔案列出來讓其下載
-                string path = System.Configuration.ConfigurationManager.AppSettings["fileplace"] as string;
+                string path = System.Configuration.ConfigurationManager.AppSettings["fileplace"];
 
                 if (!string.IsNullOrEmpty(path))
                 {
