@@ -42,18 +42,15 @@ namespace UI.GBATxt.Web
                 }
                 else
                 {
-                    string[] strMode = null;
                     string strModeValue = list["mnuMode"].ToString();
-                    char[] charArray2 = new char[] { '&' };
-                    char[] charArray3 = new char[] { '=' };
 
-                    strMode = strModeValue.Split(charArray2);
+                    string[] strMode = strModeValue.Split('&');
 
                     foreach (string str in strMode)
                     {
-                        if (str.Split(charArray3)[0].ToLower() == "FileNameInitLen".ToLower())
+                        if (str.Split('=')[0].ToLower() == "FileNameInitLen".ToLower())
                         {
-                            int.TryParse(str.Split(charArray3)[1], out intDefFileNameInital);
+                            int.TryParse(str.Split('=')[1], out intDefFileNameInital);
                         }
                     }
                 }
@@ -163,8 +160,7 @@ namespace UI.GBATxt.Web
                     DataRow[] dtRow = dt.Select(strFilter, strSort);
                     dt.DefaultView.RowFilter = strFilter;
 
-                    DataTable dtlist = new DataTable();
-                    dtlist = dt.Clone();
+                    DataTable dtlist = dt.Clone();
                     for (int i1 = 0; i1 < dtRow.Length; i1++)
                     {
                         dtlist.ImportRow(dtRow[i1]);
