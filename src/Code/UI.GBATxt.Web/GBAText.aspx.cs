@@ -22,7 +22,7 @@ namespace UI.GBATxt.Web
         #region 全域變數
 
         private string strDefMenuID = "";
-        private int intDefFileNameInital = 0; // 檔名是否有關卡機代號分析
+        private int intDefFileNameInitLen = 0; // 檔名是否有關卡機代號分析
 
         #endregion
 
@@ -50,7 +50,7 @@ namespace UI.GBATxt.Web
                     {
                         if (str.Split('=')[0].ToLower() == "FileNameInitLen".ToLower())
                         {
-                            int.TryParse(str.Split('=')[1], out intDefFileNameInital);
+                            int.TryParse(str.Split('=')[1], out intDefFileNameInitLen);
                         }
                     }
                 }
@@ -134,26 +134,26 @@ namespace UI.GBATxt.Web
                     }
 
                     string strFilter = "";
-                    int.TryParse(intDefFileNameInital.ToString(), out intDefFileNameInital);
+                    int.TryParse(intDefFileNameInitLen.ToString(), out intDefFileNameInitLen);
 
                     int intNumber;
                     int.TryParse(txtNumber.Text.Trim(), out intNumber);
 
                     if (txtLotNumber.Text.Trim() != "")
                     {
-                        strFilter = "(SUBSTRING(txtFileName," + (intDefFileNameInital+1) + ", Len(txtFileName)) like '%" + EscapeLikeValue(txtLotNumber.Text.Trim()) + "%')";
+                        strFilter = "(SUBSTRING(txtFileName," + (intDefFileNameInitLen+1) + ", Len(txtFileName)) like '%" + EscapeLikeValue(txtLotNumber.Text.Trim()) + "%')";
                     }
                     else if (txtDate.Text.Trim() == "" && txtNumber.Text.Trim() != "")
                     {
-                        strFilter = "(convert(SUBSTRING(txtFileName, " + (intDefFileNameInital + 8) + ", Len(txtFileName)),'System.Int32') = " + intNumber + ")";
+                        strFilter = "(convert(SUBSTRING(txtFileName, " + (intDefFileNameInitLen + 8) + ", Len(txtFileName)),'System.Int32') = " + intNumber + ")";
                     }
                     else if (txtDate.Text.Trim() != "" && txtNumber.Text.Trim() == "")
                     {
-                        strFilter = "(SUBSTRING(txtFileName," + (intDefFileNameInital + 1) + ", 7) like '%" + EscapeLikeValue(txtDate.Text.Trim()) + "%')";
+                        strFilter = "(SUBSTRING(txtFileName," + (intDefFileNameInitLen + 1) + ", 7) like '%" + EscapeLikeValue(txtDate.Text.Trim()) + "%')";
                     }
                     else if (txtDate.Text.Trim() != "" && txtNumber.Text.Trim() != "")
                     {
-                        strFilter = "(SUBSTRING(txtFileName, " + (intDefFileNameInital + 1) + ", 7) like '%" + EscapeLikeValue(txtDate.Text.Trim()) + "%') and (convert(SUBSTRING(txtFileName, " + (intDefFileNameInital + 8) + ", Len(txtFileName)),'System.Int32') = " + intNumber + ")";
+                        strFilter = "(SUBSTRING(txtFileName, " + (intDefFileNameInitLen + 1) + ", 7) like '%" + EscapeLikeValue(txtDate.Text.Trim()) + "%') and (convert(SUBSTRING(txtFileName, " + (intDefFileNameInitLen + 8) + ", Len(txtFileName)),'System.Int32') = " + intNumber + ")";
                     }
 
                     string strSort = "txtNewDate desc";
@@ -161,9 +161,9 @@ namespace UI.GBATxt.Web
                     dt.DefaultView.RowFilter = strFilter;
 
                     DataTable dtlist = dt.Clone();
-                    for (int i1 = 0; i1 < dtRow.Length; i1++)
+                    for (int j = 0; j < dtRow.Length; j++)
                     {
-                        dtlist.ImportRow(dtRow[i1]);
+                        dtlist.ImportRow(dtRow[j]);
                     }
 
                     gvGBAList.DataSource = dtlist;
